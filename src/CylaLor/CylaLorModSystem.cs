@@ -96,7 +96,7 @@ namespace CylaLor
                     {
                         api.Assets.Add(gameCloud, newShader);
                         asset.Data = newShader.Data;
-                        api.Logger.Notification($"[CylaLor] Detected{conflictModId}overriding cloudvolumetric.fsh with CylaLor version.");
+                        api.Logger.Notification($"[CylaLor] Detected {conflictModId}, overriding cloudvolumetric.fsh with CylaLor version.");
                     }
 
                 }
