@@ -7,7 +7,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using Newtonsoft.Json;
 using Vintagestory.API.Client;
 using Vintagestory.API.Common;
@@ -68,9 +67,9 @@ namespace GameStub
         /// <summary>A key press: calls the handler of each hotkey bound to that key.</summary>
         public void KeyPress(GlKeys key)
         {
-            foreach (var code in hotkeys.Where(hotkey => hotkey.Value == key).Select(hotkey => hotkey.Key).ToList())
+            foreach (var (code, boundKey) in hotkeys)
             {
-                if (hotkeyHandlers.TryGetValue(code, out var handler)) handler(new KeyCombination());
+                if (boundKey == key && hotkeyHandlers.TryGetValue(code, out var handler)) handler(new KeyCombination());
             }
         }
 
