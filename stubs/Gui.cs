@@ -49,9 +49,8 @@ namespace Vintagestory.API.Client
 
     public class ElementBounds
     {
-        public double fixedX, fixedY, fixedWidth, fixedHeight, fixedPadding;
+        public double fixedX, fixedY, fixedWidth, fixedHeight;
         public ElementSizing BothSizing;
-        public EnumDialogArea Alignment;
 
         /// <summary>A new bounds filling its parent at each read.</summary>
         public static ElementBounds Fill => new() { fixedWidth = 1, fixedHeight = 1, BothSizing = ElementSizing.Percentual };
@@ -59,8 +58,8 @@ namespace Vintagestory.API.Client
         public static ElementBounds Fixed(double x, double y, double width, double height) =>
             new() { fixedX = x, fixedY = y, fixedWidth = width, fixedHeight = height };
 
-        public ElementBounds WithFixedPadding(double padding) { fixedPadding = padding; return this; }
-        public ElementBounds WithAlignment(EnumDialogArea area) { Alignment = area; return this; }
+        public ElementBounds WithFixedPadding(double padding) => this;
+        public ElementBounds WithAlignment(EnumDialogArea area) => this;
 
         public override string ToString() => $"{fixedX},{fixedY} {fixedWidth}x{fixedHeight} {BothSizing}";
     }
@@ -76,9 +75,8 @@ namespace Vintagestory.API.Client
 
     public class CairoFont
     {
-        public double[] Color = { 1, 1, 1, 1 };
         public static CairoFont WhiteSmallText() => new();
-        public CairoFont WithColor(double[] color) { Color = color; return this; }
+        public CairoFont WithColor(double[] color) => this;
     }
 
     public class GuiElement
