@@ -65,15 +65,20 @@ public class ModTests
     }
 
     [Fact]
-    public void ClientStart_OnClientOnly_PatchesAndWritesDefaultSettingsWhenNoFile()
+    public void ClientStart_OnClientOnly_PatchesOnceAfterARejoin_AndWritesDefaultSettingsWhenNoFile()
     {
         Assert.False(new CylaLorModSystem().ShouldLoad(EnumAppSide.Server));
         Assert.True(new CylaLorModSystem().ShouldLoad(EnumAppSide.Client));
+        var left = new CylaLorModSystem();
+        left.StartClientSide(new ClientApi(dataPath, new string[0]));
+        left.Dispose();
 
         Start();
 
         Assert.Contains("[CylaLor] Harmony patches applied.", log.ToString());
         Assert.Equal(new[] { "InitCloudTiles", "OnRenderFrame" }, Harmony.GetAllPatchedMethods().Select(method => method.Name).OrderBy(name => name));
+        Assert.Single(Harmony.GetPatchInfo(AccessTools.Method(typeof(CloudRendererVolumetric), "OnRenderFrame")).Prefixes);
+        Assert.Single(Harmony.GetPatchInfo(AccessTools.Method(typeof(CloudRendererMap), "InitCloudTiles")).Postfixes);
         var saved = SavedConfig();
         Assert.Equal(57, saved.Properties().Count(property => property.Name.StartsWith("swg_")));
         Assert.Equal(-77.5f, (float)saved["swg_mainPlaneLow"]);

@@ -106,6 +106,7 @@ namespace CylaLor
 
         public override void Dispose()
         {
+            harmony?.UnpatchAll(HarmonyId);
             base.Dispose();
         }
 
