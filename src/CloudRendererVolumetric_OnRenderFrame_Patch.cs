@@ -12,7 +12,6 @@ using System.Linq.Expressions;
 using FluffyClouds;
 using HarmonyLib;
 using Vintagestory.API.Client;
-using Vintagestory.API.Common.Entities;
 using CylaLor;
 
 [HarmonyPatch(typeof(CloudRendererVolumetric), "OnRenderFrame")]

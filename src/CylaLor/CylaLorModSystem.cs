@@ -7,11 +7,8 @@
  */
 using HarmonyLib;
 using System;
-using System.Runtime.CompilerServices;
 using Vintagestory.API.Client;
 using Vintagestory.API.Common;
-using Vintagestory.API.MathTools;
-using static System.Collections.Specialized.BitVector32;
 
 
 namespace CylaLor
